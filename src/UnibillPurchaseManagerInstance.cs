@@ -1,0 +1,376 @@
+using System.Collections.Generic;
+using Unibill;
+using System;
+using UnityEngine;
+using MapCore;
+
+public class UnibillPurchaseManagerInstance : PurchaseManagerInstance
+{
+
+	#region implemented abstract members of PurchaseManagerInstance
+
+	public UnibillPurchaseManagerInstance()
+	{
+		Unibiller.Initialise(null);
+		
+		Unibiller.onTransactionsRestored += (bool x) =>
+		{
+			RaisePurchasesRestored();
+		};
+	}
+
+	public override void FillDefaultProducts (Dictionary<Metro2033Product, ProductInfo> products)
+	{
+		products.Add(Metro2033Product.Cards_Random, new ProductInfo("metro2033wars.cards.random"));
+		products.Add(Metro2033Product.Cards_Preset, new ProductInfo("metro2033wars.cards.preset"));
+		products.Add(Metro2033Product.BulletsSmall, new ProductInfo("metro2033wars.bullets.small"));
+		products.Add(Metro2033Product.BulletsBig, new ProductInfo("metro2033wars.bullets.big"));
+		products.Add(Metro2033Product.BulletsHuge, new ProductInfo("metro2033wars.bullets.huge"));
+		products.Add(Metro2033Product.Book1_Part2, new ProductInfo("metro2033wars.book1.chapter2"));
+		products.Add(Metro2033Product.Book1_Part3, new ProductInfo("metro2033wars.book1.chapter3"));
+		products.Add(Metro2033Product.Book1_Full, new ProductInfo("metro2033wars.book1.full"));
+	}
+	
+	public override void PurchaseProduct(Metro2033Product product, Action<bool> callback)
+	{
+		PurchasableItem purchasableItem = Unibiller.GetPurchasableItemById(this.Products[product].ProductId);
+
+		Action onCleanDelegates = () =>
+		{
+			
+		};
+		
+		Action<PurchasableItem> onPurchaseFailed = x => 
+		{
+			this.PrintUnibillerErrors();
+			if (x.Id == purchasableItem.Id)
+			{
+				string analyticsEvent = this.CombineFailName(product);
+				var keysvalues = new Dictionary<string,string>();
+				
+				AnalyticsLogger.LogEvent(analyticsEvent, keysvalues, true, false);
+				
+				if (callback != null)
+					callback(false);
+				onCleanDelegates();
+			}
+			
+		};
+		
+		Action<PurchasableItem> onPurchaseRefunded = x => 
+		{
+			this.PrintUnibillerErrors();
+			if (x.Id == purchasableItem.Id)
+			{
+				string analyticsEvent = this.CombineRefundName(product);
+				var keysvalues = new Dictionary<string,string>();
+				
+				AnalyticsLogger.LogEvent(analyticsEvent, keysvalues, true, false);
+				
+				if (callback != null)
+					callback(true);
+				onCleanDelegates();
+			}
+		};
+		
+		Action<PurchasableItem> onPurchaseCancelled = x => 
+		{
+			this.PrintUnibillerErrors();
+			if (x.Id == purchasableItem.Id)
+			{
+				string analyticsEvent = this.CombineCanceledName(product);
+				var keysvalues = new Dictionary<string,string>();
+				
+				AnalyticsLogger.LogEvent(analyticsEvent, keysvalues, true, false);
+				
+				if (callback != null)
+					callback(false);
+				onCleanDelegates();
+			}
+			
+		};
+		
+		Action<PurchaseEvent> onPurchaseCompleteEvent = x => 
+		{
+			this.PrintUnibillerErrors();
+			if (x.PurchasedItem.Id == purchasableItem.Id)
+			{
+				string analyticsEvent = this.CombineSuccessName(product);
+				var keysvalues = new Dictionary<string,string>();
+				
+				AnalyticsLogger.LogEvent(analyticsEvent, keysvalues, true, false);
+				
+				if (callback != null)
+					callback(true);
+				onCleanDelegates();
+			}
+		};
+		
+		onCleanDelegates = () =>
+		{
+			Unibiller.onPurchaseFailed -= onPurchaseFailed;
+			Unibiller.onPurchaseRefunded -= onPurchaseRefunded;
+			Unibiller.onPurchaseCancelled -= onPurchaseCancelled;
+			Unibiller.onPurchaseCompleteEvent -= onPurchaseCompleteEvent;
+		};
+		
+		Unibiller.onPurchaseFailed += onPurchaseFailed;
+		Unibiller.onPurchaseRefunded += onPurchaseRefunded;
+		Unibiller.onPurchaseCancelled += onPurchaseCancelled;
+		Unibiller.onPurchaseCompleteEvent += onPurchaseCompleteEvent;
+		
+		Unibiller.initiatePurchase(purchasableItem, string.Empty);
+	}
+	
+	public override bool IsPremium {
+		get {
+			return false;
+		}
+	}
+
+	public override int GetPurchaseCount(Metro2033Product product)
+	{
+		if (product == Metro2033Product.Book1_Full || product == Metro2033Product.Book1_Part2 || product == Metro2033Product.Book1_Part3)
+		{
+			return this.CheckNonConsumableProductPurchased(product)?1:0;
+		}
+		
+		PurchasableItem purchasableItem = Unibiller.GetPurchasableItemById(this.Products[product].ProductId);
+		return Unibiller.GetPurchaseCount(purchasableItem);
+	}
+
+	public  void PrintUnibillerErrors ()
+	{
+
+	}
+
+	protected string CombineSuccessName(Metro2033Product product)
+	{
+		switch(product)
+		{
+		case Metro2033Product.Book1_Full:
+			return "BookStore_Buy_Book1_Full_Success";
+		case Metro2033Product.Book1_Part2:
+			return "BookStore_Buy_Book1_Part2_Success";
+		case Metro2033Product.Book1_Part3:
+			return "BookStore_Buy_Book1_Part3_Success";
+		case Metro2033Product.BulletsBig:
+			return "ResourceStore_Buy_Bullets_Big_Success";
+		case Metro2033Product.BulletsHuge:
+			return "ResourceStore_Buy_Bullets_Huge_Success";
+		case Metro2033Product.BulletsSmall:
+			return "ResourceStore_Buy_Bullets_Small_Success";
+		case Metro2033Product.FoodBig:
+			return "ResourceStore_Buy_Food_Big_Success";
+		case Metro2033Product.FoodHuge:
+			return "ResourceStore_Buy_Food_Huge_Success";
+		case Metro2033Product.FoodSmall:
+			return "ResourceStore_Buy_Food_Small_Success";
+		case Metro2033Product.Cards_Random:
+			return "ResourceStore_Buy_Cards_Random_Success";
+		case Metro2033Product.Cards_Preset:
+			return "ResourceStore_Buy_Cards_Preset_Success";
+		default:
+			return string.Empty;
+		}
+	}
+	
+	protected string CombineCanceledName(Metro2033Product product)
+	{
+		switch(product)
+		{
+		case Metro2033Product.Book1_Full:
+			return "BookStore_Buy_Book1_Full_Canceled";
+		case Metro2033Product.Book1_Part2:
+			return "BookStore_Buy_Book1_Part2_Canceled";
+		case Metro2033Product.Book1_Part3:
+			return "BookStore_Buy_Book1_Part3_Canceled";
+		case Metro2033Product.BulletsBig:
+			return "ResourceStore_Buy_Bullets_Big_Canceled";
+		case Metro2033Product.BulletsHuge:
+			return "ResourceStore_Buy_Bullets_Huge_Canceled";
+		case Metro2033Product.BulletsSmall:
+			return "ResourceStore_Buy_Bullets_Small_Canceled";
+		case Metro2033Product.FoodBig:
+			return "ResourceStore_Buy_Food_Big_Canceled";
+		case Metro2033Product.FoodHuge:
+			return "ResourceStore_Buy_Food_Huge_Canceled";
+		case Metro2033Product.FoodSmall:
+			return "ResourceStore_Buy_Food_Small_Canceled";
+		case Metro2033Product.Cards_Random:
+			return "ResourceStore_Buy_Cards_Random_Canceled";
+		case Metro2033Product.Cards_Preset:
+			return "ResourceStore_Buy_Cards_Preset_Canceled";
+		default:
+			return string.Empty;
+		}
+	}
+	
+	protected string CombineRefundName(Metro2033Product product)
+	{
+		switch(product)
+		{
+		case Metro2033Product.Book1_Full:
+			return "BookStore_Buy_Book1_Full_Refund";
+		case Metro2033Product.Book1_Part2:
+			return "BookStore_Buy_Book1_Part2_Refund";
+		case Metro2033Product.Book1_Part3:
+			return "BookStore_Buy_Book1_Part3_Refund";
+		case Metro2033Product.BulletsBig:
+			return "ResourceStore_Buy_Bullets_Big_Refund";
+		case Metro2033Product.BulletsHuge:
+			return "ResourceStore_Buy_Bullets_Huge_Refund";
+		case Metro2033Product.BulletsSmall:
+			return "ResourceStore_Buy_Bullets_Small_Refund";
+		case Metro2033Product.FoodBig:
+			return "ResourceStore_Buy_Food_Big_Refund";
+		case Metro2033Product.FoodHuge:
+			return "ResourceStore_Buy_Food_Huge_Refund";
+		case Metro2033Product.FoodSmall:
+			return "ResourceStore_Buy_Food_Small_Refund";
+		case Metro2033Product.Cards_Random:
+			return "ResourceStore_Buy_Cards_Random_Refund";
+		case Metro2033Product.Cards_Preset:
+			return "ResourceStore_Buy_Cards_Preset_Refund";
+		default:
+			return string.Empty;
+		}
+	}
+	
+	protected string CombineFailName(Metro2033Product product)
+	{
+		switch(product)
+		{
+		case Metro2033Product.Book1_Full:
+			return "BookStore_Buy_Book1_Full_Fail";
+		case Metro2033Product.Book1_Part2:
+			return "BookStore_Buy_Book1_Part2_Fail";
+		case Metro2033Product.Book1_Part3:
+			return "BookStore_Buy_Book1_Part3_Fail";
+		case Metro2033Product.BulletsBig:
+			return "ResourceStore_Buy_Bullets_Big_Fail";
+		case Metro2033Product.BulletsHuge:
+			return "ResourceStore_Buy_Bullets_Huge_Fail";
+		case Metro2033Product.BulletsSmall:
+			return "ResourceStore_Buy_Bullets_Small_Fail";
+		case Metro2033Product.FoodBig:
+			return "ResourceStore_Buy_Food_Big_Fail";
+		case Metro2033Product.FoodHuge:
+			return "ResourceStore_Buy_Food_Huge_Fail";
+		case Metro2033Product.FoodSmall:
+			return "ResourceStore_Buy_Food_Small_Fail";
+		case Metro2033Product.Cards_Random:
+			return "ResourceStore_Buy_Cards_Random_Fail";
+		case Metro2033Product.Cards_Preset:
+			return "ResourceStore_Buy_Cards_Preset_Fail";
+		default:
+			return string.Empty;
+		}
+	}
+
+	public override bool CheckNonConsumableProductPurchasedForAd(Metro2033Product product)
+	{
+		if (product == Metro2033Product.Book1_Part2 || product == Metro2033Product.Book1_Part3)
+		{
+			bool full = this.CheckSingleProductPurchased(Metro2033Product.Book1_Full);
+			if (full)
+			{
+				return true;
+			}
+			
+			return this.CheckSingleProductPurchased(product);
+		}
+		else
+		{
+			if (product == Metro2033Product.Book1_Full)
+			{
+				bool full = this.CheckSingleProductPurchased(Metro2033Product.Book1_Full);
+				if (full)
+				{
+					return true;
+				}
+				
+				return this.CheckSingleProductPurchased(Metro2033Product.Book1_Part2) && 
+					   this.CheckSingleProductPurchased(Metro2033Product.Book1_Part3);
+			}
+		}
+		return false;
+	}
+
+	public override bool CheckNonConsumableProductPurchased(Metro2033Product product)
+	{
+		if (PlayerPrefs.HasKey("booksgift") && PlayerPrefs.GetInt("booksgift") == 1)
+		{
+			return true;
+		}
+		if (product == Metro2033Product.Book1_Part2 || product == Metro2033Product.Book1_Part3)
+		{
+			bool full = this.CheckSingleProductPurchased(Metro2033Product.Book1_Full);
+			if (full)
+			{
+				return true;
+			}
+			
+			return this.CheckSingleProductPurchased(product);
+		}
+		else
+		{
+			if (product == Metro2033Product.Book1_Full)
+			{
+				bool full = this.CheckSingleProductPurchased(Metro2033Product.Book1_Full);
+				if (full)
+				{
+					return true;
+				}
+				
+				return this.CheckSingleProductPurchased(Metro2033Product.Book1_Part2) && 
+					   this.CheckSingleProductPurchased(Metro2033Product.Book1_Part3);
+			}
+		}
+		return false;
+	}
+	private bool CheckSingleProductPurchased(Metro2033Product product)
+	{
+		string productIdentifier = this.Products[product].ProductId;
+		PurchasableItem item = Unibiller.GetPurchasableItemById(productIdentifier);
+		
+		if (item.PurchaseType == PurchaseType.NonConsumable)
+		{
+			return Unibiller.GetPurchaseCount(item) > 0;
+		}
+		return false;
+	}
+
+	public override string ExtractProductPrice (Metro2033Product product)
+	{
+		string name = this.Products[product].ProductId;
+		PurchasableItem item = Unibiller.GetPurchasableItemById(name);
+
+		string priceString = item.localizedPriceString;
+
+		string keyName = product.ToString() + "_Price";
+
+		if (!string.IsNullOrEmpty(priceString))
+		{
+			PlayerPrefs.SetString(keyName, priceString);
+			return priceString;
+		}
+		
+		if (PlayerPrefs.HasKey(keyName))
+		{
+			priceString = PlayerPrefs.GetString(keyName);
+		}
+		
+		if (!string.IsNullOrEmpty(priceString))
+			return priceString;
+		
+		return "0.00$";
+	}
+
+	public override void RestorePurchases ()
+	{
+		Unibiller.restoreTransactions();
+	}
+
+	#endregion
+}
