@@ -185,7 +185,7 @@ public class BattleCamera : MonoBehaviour
     // The same draw is reused below to choose between attacker and target views, so that choice is
     // made only among draws already at or below _frequency (0.25). A camera is considered only for
     // physical abilities between units whose echelons differ by at least 1.
-    if (_settings == null || rand > _frequency || abilityInfo.OriginalData.Type != AbilityData.EffectType.Physical || Mathf.Abs(attacker.UnitController.Echelon - target.UnitController.Echelon) < 1)
+    if (_settings == null || rand > _frequency || abilityInfo.PrimaryEffect.Type != AbilityData.EffectType.Physical || Mathf.Abs(attacker.UnitController.Echelon - target.UnitController.Echelon) < 1)
       return CameraActionMode.None;
 
     if (abilityInfo.OriginalData.Target == AbilityData.TargetType.Self)

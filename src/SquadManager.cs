@@ -213,7 +213,7 @@ public class SquadManager
         return squad;
     }
 
-    public Squad GenerateNewSquad(Player player, MapPoint mapPoint, SquadType squadType, Squad motherSquad, SquadBehaviourSuggestion.SquadBehaviourDefinition behaviour = null)
+    public Squad GenerateNewSquad(Player player, MapPoint mapPoint, SquadType squadType, Squad motherSquad = null, SquadBehaviourSuggestion.SquadBehaviourDefinition behaviour = null)
     {
         if (motherSquad != null && motherSquad.SquadType == SquadType.Garissoned)
         {

@@ -133,7 +133,7 @@ public class TabUnitInfo : MonoBehaviour
 
 		FillResistance(_resPhysical, unit.PhysicResistance);
 		FillResistance(_resFire, unit.FireResistance);
-		FillResistance(_resLigtning, unit.PhysicResistance);
+		FillResistance(_resLigtning, unit.LightningResistance);
 		FillResistance(_resPoison, unit.PoisonResistance);
 
 		_movementType.text = GlobalSettings.Localization[Constants.Strings.CreateMovementKey(unit.MovementType)];
@@ -238,7 +238,7 @@ public class TabUnitInfo : MonoBehaviour
 
 		FillResistance(_resPhysical, _contextArg.Unit.PhysicResistance);
 		FillResistance(_resFire, _contextArg.Unit.FireResistance);
-		FillResistance(_resLigtning, _contextArg.Unit.PhysicResistance);
+		FillResistance(_resLigtning, _contextArg.Unit.LightningResistance);
 		FillResistance(_resPoison, _contextArg.Unit.PoisonResistance);
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Unibill;
 using UnityEngine;
-using MapCore;
 
 public class UnibillPremiumPurchaseManager : UnibillPurchaseManagerInstance
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Unibill;
 using System;
 using UnityEngine;
-using MapCore;
 
 public class UnibillPurchaseManagerInstance : PurchaseManagerInstance
 {

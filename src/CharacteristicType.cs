@@ -1,0 +1,5 @@
+public enum CharacteristicType
+{
+    Health,
+    Movement
+}

@@ -1,0 +1,7 @@
+public enum Faction
+{
+    Hero,
+    Wild,
+    Traders,
+    Raiders
+}

@@ -1,0 +1,5 @@
+public enum PointType
+{
+    Normal,
+    Hidden
+}

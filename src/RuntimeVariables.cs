@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public static class RuntimeVariables
+{
+    public static float RandomDecimal(float min, float max)
+    {
+        return Random.Range(min, max);
+    }
+
+    /// <summary>
+    /// max is exclusive.
+    /// </summary>
+    public static int RandomInteger(int min, int max)
+    {
+        return Random.Range(min, max);
+    }
+}

@@ -1,0 +1,6 @@
+public enum SquadBehaviour
+{
+    None,
+    Random,
+    Target
+}

@@ -1,0 +1,9 @@
+public enum SquadName
+{
+    None,
+    Light,
+    Heavy,
+    Storm,
+    Shadow,
+    GarissonHuman
+}

@@ -1,0 +1,7 @@
+public class StationBlockData
+{
+    public enum BlockType
+    {
+        MovementBlock
+    }
+}

@@ -1,0 +1,6 @@
+public enum UnitAction
+{
+    Hire,
+    Dismiss,
+    ReadOnly
+}

@@ -1,0 +1,131 @@
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, messages).
+using System;
+using System.Collections;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+        internal bool _awoken;
+        internal bool _started;
+
+        internal override bool Alive
+        {
+            get { return !_destroyed && _gameObject is not null && !_gameObject._destroyed; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return _gameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return _gameObject?.transform; }
+        }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public T GetComponent<T>()
+        {
+            return _gameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return _gameObject.GetComponent(type);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return _gameObject.GetComponentInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return _gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName, object value = null)
+        {
+            _gameObject.SendMessage(methodName, value);
+        }
+
+        internal void DestroyNow()
+        {
+            DestroyNow(_gameObject.activeInHierarchy);
+        }
+
+        internal void DestroyNow(bool active)
+        {
+            if (_destroyed)
+                return;
+            if (active)
+                Host.Deactivate(this);
+            if (_awoken)
+                Host.Message(this, "OnDestroy");
+            _destroyed = true;
+            _gameObject._components.Remove(this);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value)
+                    return;
+                _enabled = value;
+                if (_awoken && Alive && gameObject.activeInHierarchy)
+                    Host.Message(this, value ? "OnEnable" : "OnDisable");
+            }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Coroutine.Start(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = Host.FindMethod(GetType(), methodName, 0);
+            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            return Coroutine.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var c in Host.Coroutines.Where(c => c._owner == this && c._name == methodName).ToList())
+                c.Stop();
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine?.Stop();
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var c in Host.Coroutines.Where(c => c._owner == this).ToList())
+                c.Stop();
+        }
+    }
+}
