@@ -484,10 +484,11 @@ public class BaseSender
                 // New messages wait a cycle whenever a retry was sent, so failed ones go first.
                 if (!_anyprioritymessageisLeft)
                 {
-                    // This pass also covers push messages, still one at a time.
+                    // This pass also covers push messages, still one at a time. Checks are the first
+                    // pass's: they never release fullJob, so waiting on one here would stop the loop.
                     foreach (var single in sockets.ToArray())
                     {
-                        if (single.state == 0)
+                        if (single.state == 0 && single.type != MessageType.check)
                         {
                             single.state = 1;
                             fullJob.Reset();

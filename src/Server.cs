@@ -127,6 +127,7 @@ public class Server : MonoBehaviour
         _settings = DataBase.Load<Settings>("ServerSettings");
         _endPoint = new IPEndPoint(IPAddress.Parse(_settings.Address), _settings.Port);
         serverscheck = _settings.ServersCheck;
+        metro2Online = false;
         responses.Clear();
         infomag = new InfoManager(this);
         purchasemag = new ServerPurchaseManager(_settings.Prices);

@@ -33,6 +33,12 @@ public class PurchaseTests
         store.PurchaseProduct(P.BulletsSmall, results.Add);
         Assert.Equal(new[] { false }, results);
         Assert.Contains(analytics.Events, x => x.Contains("ResourceStore_Buy_Bullets_Small_Fail"));
+        Unibiller.CompletePurchases = true;
+        store.PurchaseProduct(P.BulletsSmall, results.Add);
+        Assert.Equal(new[] { false, true }, results);
+        Assert.Equal(1, store.GetPurchaseCount(P.BulletsSmall));
+        Assert.Contains(analytics.Events, x => x.Contains("ResourceStore_Buy_Bullets_Small_Success"));
+        Unibiller.Reset();
 
         Assert.False(store.CheckNonConsumableProductPurchased(P.Book1_Part2));
         Bought(store, P.Book1_Part2, PurchaseType.NonConsumable, 1);

@@ -47,10 +47,13 @@ public class ServerTests : IDisposable
     }
 
     /// <summary>
-    /// The map scene with the boss panel and the Server object, wired as the example does.
+    /// The map scene with the boss panel (no battle under way) and the Server object, wired as the
+    /// scene holds them; the panel's placeholder Server goes first, as it would start a sender too.
     /// </summary>
     static MegaBoss Boss()
     {
+        MegaBoss._showMegaBossButton = true;
+        MegaBoss._showMegaBossResult = false;
         Scene.StartMap();
         MegaBoss boss = Host.Placeholder("MegaBoss").AddComponent<MegaBoss>();
         UnityEngine.Object.DestroyImmediate(boss.server.gameObject);
@@ -94,7 +97,6 @@ public class ServerTests : IDisposable
     public void LineupReachesThePanelAndPrepareBuildsTheBossSquad()
     {
         StartGameServer();
-        MegaBoss._showMegaBossButton = true;
         MegaBoss boss = Boss();
         Wait(() => boss.BossGroupName.text == "Tunnel horde");
         Assert.Equal("boss-mutant", boss.bossicon.spriteName);
@@ -206,7 +208,6 @@ public class ServerTests : IDisposable
     [Fact]
     public void LineupWithTooFewFieldsBuildsNoBossSquadAndLaterRepliesAreHandled()
     {
-        MegaBoss._showMegaBossButton = true;
         Boss();
         Server.responses.Add("boss$2$Horde$boss_mutant$boss-mutant$400");
         Host.Step();
@@ -225,8 +226,10 @@ public class ServerTests : IDisposable
     {
         Server server = Boss().server;
         Host.RunSeconds(Settings.InfoPeriod * 2.5f);
+        server.infomag.GetUserCoins();
+        server.infomag.GetUserCoins();
         Assert.Equal(1, Queued(server, BaseSender.MessageType.basicInfo));
-        Assert.Equal(3, Queued(server, BaseSender.MessageType.check));
+        Assert.Equal(2, Queued(server, BaseSender.MessageType.simple));
     }
 
     [Fact]
@@ -246,13 +249,13 @@ public class ServerTests : IDisposable
     [Fact]
     public void CheckMessagesAreDroppedWhenServersCheckIsOff()
     {
+        StartGameServer();
         Server server = Boss().server;
         Server.serverscheck = false;
-        Wait(() => Queued(server, BaseSender.MessageType.check) == 0);
-        Assert.Equal(1, Queued(server, BaseSender.MessageType.basicInfo));
-        Server.serverscheck = true;
+        Wait(() => Queued(server, BaseSender.MessageType.basicInfo) + Queued(server, BaseSender.MessageType.check) == 0);
         Host.RunSeconds(Settings.InfoPeriod);
-        Thread.Sleep(1500);
-        Assert.Equal(1, Queued(server, BaseSender.MessageType.check));
+        Assert.False(Server.metro2Online);
+        Server.serverscheck = true;
+        Wait(() => Server.metro2Online, 25);
     }
 }

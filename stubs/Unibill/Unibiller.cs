@@ -1,4 +1,4 @@
-// Stand-in for the Unibill billing plug-in: answers unpaid; only a test's own SetItem call records purchases.
+// Stand-in for the Unibill billing plug-in: answers unpaid; only a test's own call records or completes purchases.
 using System;
 using System.Collections.Generic;
 using Unibill;
@@ -27,10 +27,19 @@ public static class Unibiller
         return item;
     }
 
-    /// <summary>No store is reachable: every purchase fails at once.</summary>
+    /// <summary>Stand-in only, for tests: a started purchase completes and counts instead of failing.</summary>
+    public static bool CompletePurchases { get; set; }
+
+    /// <summary>No store is reachable: every purchase fails at once, unless a test completes them.</summary>
     public static void initiatePurchase(PurchasableItem item, string developerPayload = "")
     {
-        onPurchaseFailed?.Invoke(item);
+        if (!CompletePurchases)
+        {
+            onPurchaseFailed?.Invoke(item);
+            return;
+        }
+        _purchaseCounts[item.Id] = GetPurchaseCount(item) + 1;
+        onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(item));
     }
 
     public static int GetPurchaseCount(PurchasableItem item)
@@ -55,5 +64,6 @@ public static class Unibiller
     {
         _items.Clear();
         _purchaseCounts.Clear();
+        CompletePurchases = false;
     }
 }
