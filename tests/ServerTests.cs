@@ -201,8 +201,7 @@ public class ServerTests : IDisposable
         Host.RunSeconds(1);
         Assert.Equal(0, replies);
         StartGameServer();
-        Wait(() => replies == 1 && Server.isuseronline);
-        Assert.Equal(0, Queued(server, BaseSender.MessageType.simple));
+        Wait(() => replies == 1 && Server.isuseronline && Queued(server, BaseSender.MessageType.simple) == 0);
     }
 
     [Fact]

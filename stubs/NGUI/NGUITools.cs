@@ -12,14 +12,6 @@ public static class NGUITools
         return go;
     }
 
-    public static GameObject AddChild(GameObject parent)
-    {
-        var go = new GameObject();
-        if (parent != null)
-            Attach(go, parent);
-        return go;
-    }
-
     /// <summary>A Transform or GameObject: its object leaves its parent and is destroyed; another component: just it.</summary>
     public static void Destroy(Object obj)
     {

@@ -5,11 +5,6 @@ public class TweenAlpha : MonoBehaviour
 {
     public float value { get; set; } = 1;
 
-    public void PlayForward()
-    {
-        Apply(1);
-    }
-
     public void PlayReverse()
     {
         Apply(0);

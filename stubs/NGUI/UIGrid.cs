@@ -6,8 +6,6 @@ public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 200f;
 
-    public float cellHeight = 200f;
-
     /// <summary>Places the active children in one row, cellWidth apart, in child order.</summary>
     public void Reposition()
     {

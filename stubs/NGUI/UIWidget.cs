@@ -17,10 +17,6 @@ public class UIWidget : MonoBehaviour
         }
     }
 
-    public int depth { get; set; }
-
-    public int width { get; set; } = 100;
-
     public int height { get; set; } = 100;
 }
 

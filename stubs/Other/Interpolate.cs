@@ -3,7 +3,6 @@ public class Interpolate
 {
     public enum EaseType
     {
-        Linear,
         EaseInOutCubic
     }
 

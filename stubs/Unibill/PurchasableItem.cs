@@ -2,8 +2,7 @@
 public enum PurchaseType
 {
     Consumable,
-    NonConsumable,
-    Subscription
+    NonConsumable
 }
 
 public class PurchasableItem

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, messages).
-using System;
 using System.Collections;
 using System.Linq;
 
@@ -26,20 +25,9 @@ namespace UnityEngine
             get { return _gameObject?.transform; }
         }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -100,31 +88,9 @@ namespace UnityEngine
             return Coroutine.Start(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Host.FindMethod(GetType(), methodName, 0);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Coroutine.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (var c in Host.Coroutines.Where(c => c._owner == this && c._name == methodName).ToList())
-                c.Stop();
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine?.Stop();
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Host.Coroutines.Where(c => c._owner == this).ToList())
                 c.Stop();
         }
     }

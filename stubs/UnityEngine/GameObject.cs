@@ -13,10 +13,6 @@ namespace UnityEngine
         internal bool _dontDestroyOnLoad;
         internal int _placeholderDepth = -1;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, -1)
         {
         }

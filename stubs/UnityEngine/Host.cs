@@ -147,21 +147,9 @@ namespace UnityEngine
                 i >= old.Length ? TouchPhase.Began : old[i].position == p ? TouchPhase.Stationary : TouchPhase.Moved)).ToArray();
         }
 
-        /// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>
-        public static void PressKey(KeyCode key)
-        {
-            Input._keysPressed.Add(key);
-        }
-
         public static void SetPlatform(RuntimePlatform platform)
         {
             Application.platform = platform;
-        }
-
-        public static void SetScreen(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
         }
 
         /// <summary>Sets the folder (created if missing); PlayerPrefs are read again from there.</summary>

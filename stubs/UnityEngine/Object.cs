@@ -27,11 +27,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID()
-        {
-            return _id;
-        }
-
         public static implicit operator bool(Object obj)
         {
             return obj is not null && obj.Alive;
@@ -93,19 +88,9 @@ namespace UnityEngine
                 obj._destroyed = true;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Clone(original, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent);
         }
 
         static Object Clone(Object original, Transform parent)

@@ -93,11 +93,6 @@ namespace UnityEngine
             return _children[index];
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 direction = worldPosition - position;
