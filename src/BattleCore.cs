@@ -105,10 +105,6 @@ public class BattleCore : MonoBehaviour
     {
         yield return StartCoroutine(BattleController.Run());
         BattleController = null;
-        Destroy(_battleCamera.gameObject);
-        Destroy(_uiCamera);
-        Destroy(_uiRoot.gameObject);
-        Destroy(_unitOrderUI.gameObject);
         Destroy(gameObject);
     }
 
