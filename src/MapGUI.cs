@@ -733,11 +733,12 @@ public class MapGUI : MonoBehaviour
 	public GameObject DontForgetToSave;
 	public void CheckAndSelectSquads(MapPoint point)
 	{
-		// Ignored in overview mode. The first visible squad at the point's station wins. If its
-		// name is None, the method returns without selecting, even when another squad is there.
+		// Ignored in overview mode. The first visible squad at the point's station wins; garrisons are
+		// not map squads. If its name is None, the method returns without selecting, even when another
+		// squad is there.
 		if (!eyetrigger)
 		{
-			IEnumerable<Squad> squads = _humanPlayer.Squads.Where(x => x.IsVisible);
+			IEnumerable<Squad> squads = _humanPlayer.Squads.Where(x => x.IsVisible && x.Movable);
 
 			for (int i = 0; i < squads.Count(); i++)
 			{

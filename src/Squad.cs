@@ -987,6 +987,8 @@ public class Squad
 		SquadView.Show();
 		yield return SquadView.StartCoroutine(SquadView.Move(fromPos, toPos));
 		CurrentPoint = nextPoint;
+		// The point left behind counts its squads again now that this one has gone.
+		MapCore.Map.MapGui.RefreshMapPoint(currentConnection.Start);
 		IsMoving = false;
 		// Only OnlyPlayer and Normal connections use up the turn's movement. Other connection
 		// types leave units able to move again.

@@ -3,7 +3,8 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The buttons of the human's named squads; a squad that cannot move any more is grey.
+/// The buttons of the human's named squads; a squad that cannot move any more is grey, here
+/// and on the map.
 /// </summary>
 public class UISquadMenu : MonoBehaviour
 {
@@ -55,6 +56,7 @@ public class UISquadMenu : MonoBehaviour
             {
                 _squadButtons[i].spriteName = "icon-player-squad-" + squads[i].SquadName.ToString().ToLower();
                 _squadButtons[i].color = squads[i].CanMove ? Color.white : Color.gray;
+                MapCore.Map.MapGui.RefreshMapSquadsIndicators(squads[i].SquadName, squads[i].CanMove);
             }
         }
     }

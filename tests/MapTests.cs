@@ -34,9 +34,24 @@ public class MapTests
         Assert.False(light.CanMove);
         Assert.Null(map.SelectedSquad);
         Assert.Equal(Faction.Wild, map.GetPoint(9).GetStation().Owner.Faction);
+        Assert.Equal(Color.gray, light.SquadView.SquadIconT.color);
+        Assert.Equal("1", Scene.Field<UILabel>(map.GetPoint(1).GetStation().View, "_squadsLabel").text);
+        Assert.Equal("1", Scene.Field<UILabel>(map.GetPoint(9).GetStation().View, "_squadsLabel").text);
+
+        map.GetPoint(1).OnClick();
+        Host.RunSeconds(1);
+        Assert.Same(map.GetPoint(1), map.SelectedMapPoint);
+        Assert.Null(map.SelectedSquad);
+        Assert.DoesNotContain(Host.Log, x => x.Contains("Exception"));
+        map.GetPoint(3).OnClick();
+        Assert.Same(SquadNamed(SquadName.Heavy), map.SelectedSquad);
+        gui.EndTurn();
+        Assert.Null(map.SelectedSquad);
 
         gui.EndTurn();
         Assert.True(Host.RunUntil(() => Map.TurnNumber == 2 && map.CurrentPlayer.IsHuman));
+        Host.RunSeconds(1);
+        Assert.Equal(Color.white, light.SquadView.SquadIconT.color);
         Assert.Equal("Turn 1", gui.EndTurnLabel.text);
         Assert.Equal(100 + 25 - 13, map.HumanPlayer.Resources.Money);
         Assert.Equal(50 + 4, map.HumanPlayer.Resources.Food);
