@@ -63,5 +63,13 @@ public class StationFrameGui : MonoBehaviour
             : string.Empty;
     }
 
+    /// <summary>
+    /// The journal button: the selected station's journal on its first page.
+    /// </summary>
+    public void OnJournalClick()
+    {
+        MapCore.Map.MapGui.OpenJournal(MapCore.Map.SelectedMapPoint);
+    }
+
     #endregion
 }

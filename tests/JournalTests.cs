@@ -11,7 +11,16 @@ public class JournalTests
     static StationWindowNGUI Open(int point, string firstTab = null)
     {
         MapCore core = Scene.StartMap();
-        Scene.Field<MapGUI>(core, "_mapGui").OpenJournal(MapCore.Map.GetPoint(point), firstTab);
+        MapGUI gui = Scene.Field<MapGUI>(core, "_mapGui");
+        if (firstTab == null)
+        {
+            MapCore.Map.GetPoint(point).OnClick();
+            gui.StationFrameGui.OnJournalClick();
+        }
+        else
+        {
+            gui.OpenJournal(MapCore.Map.GetPoint(point), firstTab);
+        }
         return MapCore.InterfaceManager.GetInterface<StationWindowNGUI>();
     }
 
@@ -98,6 +107,11 @@ public class JournalTests
         Card().ActionButtonClick();
         Assert.Single(Squad(1, SquadName.Storm).Units);
         Assert.Equal(10, MapCore.Map.HumanPlayer.Resources.Money);
+
+        window.OnButtonBackPush();
+        Host.Step();
+        Assert.Null(MapCore.InterfaceManager.GetInterface<StationWindowNGUI>());
+        Assert.True(MapCore.Map.MapGui.EndTurnButton.isEnabled);
     }
 
     [Fact]
