@@ -124,8 +124,8 @@ public class BattleController
     }
 
     /// <summary>
-    /// Each squad takes its losses and the XP for the enemies killed; emptied squads end. A human win
-    /// shows the win screen until it closes; then the boss damage goes to the MegaBoss panel.
+    /// Each squad takes its losses and the XP for the enemies killed; emptied squads end. The boss damage
+    /// goes to the MegaBoss panel, however the win screen is left; a human win shows it until it closes.
     /// </summary>
     private IEnumerator End()
     {
@@ -146,6 +146,9 @@ public class BattleController
             }
         }
         MegaBoss.megabossdamage = _units.Where(x => x.Data.Index == MegaBoss.mainbossindex).Sum(x => x.Data.Damage);
+        MegaBoss._showMegaBossResult = true;
+        MegaBoss._showMegaBossButton = true;
+        MegaBoss.PlayerInBattle = false;
         Side winner = _sides.Keys.First(HasUnits);
         Debug.Log("Battle won by " + _sides[winner][0].Player.Faction);
         if (IsHuman(winner))
@@ -163,9 +166,6 @@ public class BattleController
                 yield return null;
             }
         }
-        MegaBoss._showMegaBossResult = true;
-        MegaBoss._showMegaBossButton = true;
-        MegaBoss.PlayerInBattle = false;
     }
 
     #endregion

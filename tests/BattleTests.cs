@@ -31,6 +31,7 @@ public class BattleTests
             boss.AddNewUnit(unit, -1);
         }
         List<Squad> defenders = map.HumanPlayer.Squads.Where(x => x.SquadType != SquadType.Garissoned && (!oneSquad || x.Index == 3)).ToList();
+        MegaBoss._showMegaBossButton = false;
         map.StartCoroutine(map.BattleManager.HandleMegaBossPhase(boss, defenders, map.GetPoint(666)));
         Host.Step();
         return boss;
@@ -241,8 +242,10 @@ public class BattleTests
         Assert.True(camera.IsInActionMode);
     }
 
-    [Fact]
-    public void End_SquadsTakeLossesAndXp_BossDamageReachesMegaBoss_TapsAfterAreDropped()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void End_SquadsTakeLossesAndXp_BossDamageReachesMegaBossWhicheverWayTheWinScreenIsLeft_TapsAfterAreDropped(bool exit)
     {
         Squad boss = StartBattle(20);
         WaitForHuman();
@@ -254,12 +257,20 @@ public class BattleTests
         UnitTouchReciever reciever = humans[0].View.GetComponent<UnitTouchReciever>();
         Tap(Unit("boss_spawn", Side.Left));
         Assert.True(Host.RunUntil(() => BattleCore.InterfaceManager.GetInterface<WinScreen>() != null));
-        Assert.True(MegaBoss.PlayerInBattle);
-        BattleCore.InterfaceManager.GetInterface<WinScreen>().onConfirmClick();
-        Assert.True(Host.RunUntil(() => _core == null));
-        Assert.Null(BattleCore.BattleController);
+        if (exit)
+        {
+            BattleCore.InterfaceManager.GetInterface<WinScreen>().OnExitClick();
+            Assert.Equal("1-MainMenu", Application.loadedLevelName);
+        }
+        else
+        {
+            BattleCore.InterfaceManager.GetInterface<WinScreen>().onConfirmClick();
+            Assert.True(Host.RunUntil(() => _core == null));
+            Assert.Null(BattleCore.BattleController);
+        }
         Assert.False(MegaBoss.PlayerInBattle);
         Assert.True(MegaBoss._showMegaBossResult);
+        Assert.True(MegaBoss._showMegaBossButton);
         Assert.Equal(-20, MegaBoss.megabossdamage);
         Assert.False(boss.Alive);
         foreach (UnitCombatController unit in humans)
