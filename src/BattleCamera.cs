@@ -239,10 +239,10 @@ public class BattleCamera : MonoBehaviour
 
   public IEnumerator ShowActionCamera(UnitView attacker, UnitView target, AbilityInfo abilityInfo)
   {
-    _zoomprocess = true;
     var mode = NeedActionCamera(attacker, target, abilityInfo);
     if (mode == CameraActionMode.None)
       yield break;
+    _zoomprocess = true;
 
     var cameraPos = Vector3.zero;
     var lookAtTarget = Vector3.zero;
@@ -304,8 +304,8 @@ public class BattleCamera : MonoBehaviour
     _returnFov = ControlledCamera.fieldOfView;
 
     yield return StartCoroutine(FocusOn(lookAtTarget, cameraPos, customFow));
-    // Not awaited. It runs until UnFocus clears _inActionMode.
-    StartCoroutine(ActionMovement(lookAtTarget));
+    // Not awaited. Started by name, so that HideActionCamera stops it before UnFocus runs.
+    StartCoroutine("ActionMovement", lookAtTarget);
     yield return new WaitForSeconds(1);
     _zoomprocess = false;
   }
@@ -421,7 +421,7 @@ public class BattleCamera : MonoBehaviour
     }
 
 
-    ControlledCamera.transform.position = _settings.DefaultPosition;
+    ControlledCamera.transform.position = endPos;
     ControlledCamera.fieldOfView = endFov;
     ControlledCamera.transform.rotation = endRotation;
 
@@ -475,8 +475,8 @@ public class BattleCamera : MonoBehaviour
     var ray = BattleCore.UiCamera.GetComponent<Camera>().ScreenPointToRay(touchPos);
     LayerMask uiLayar;
     uiLayar = new LayerMask();
-    uiLayar.value = LayerMask.NameToLayer("2D");
-    if (Physics.Raycast(ray, uiLayar))
+    uiLayar.value = 1 << LayerMask.NameToLayer("2D");
+    if (Physics.Raycast(ray, Mathf.Infinity, uiLayar))
     {
       // A touch on the UI also cancels tap detection.
       _tapInProgress = false;

@@ -201,7 +201,7 @@ public class UnitOrderUI : MonoBehaviour
             moveList = new List<UnitOrderUIItem>();
             moveList.AddRange(_icons);
         }
-        if (firstOld != null)
+        if (firstOld != null && !moveList.Contains(firstOld))
         {
             moveList.Add(firstOld);
         }
@@ -347,8 +347,8 @@ public class UnitOrderUI : MonoBehaviour
         Vector3 end = toPosition;
         Quaternion startRotation = obj.rotation;
 
-        Vector3 startScale = transform.localScale;
-        bool needScale = (startScale - toScale).magnitude < 0.01f;
+        Vector3 startScale = obj.localScale;
+        bool needScale = (startScale - toScale).magnitude >= 0.01f;
 
         // A zero time skips the loop and jumps straight to the end values.
         for (float t = 0; t < time; t += tk2dUITime.deltaTime)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -108,7 +109,10 @@ public class BattleTests
     public void Order_AiActsAndTheRowMovesOn_TheActingIconLeavesWhenMoreThanSix()
     {
         StartBattle(500);
+        typeof(UnitOrderUI).GetField("_normalScale", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Scene.Field<UnitOrderUI>(_core, "_unitOrderUI"), Vector3.one);
         WaitForHuman();
+        // The front icon is enlarged, the others keep the normal scale.
+        Assert.Equal(new[] { 1.1f, 1f, 1f, 1f, 1f, 1f }, Icons.OrderBy(x => Controller.GetNextUnitsInOrder(6).IndexOf(x.Target)).Select(x => (float)System.Math.Round(x.transform.localScale.x, 3)));
         // Both boss units have acted and gone to the back, out of the first five.
         Assert.Equal(Side.Left, Controller.GetNextUnitsInOrder(6)[5].Unit.Side);
         Assert.Equal(6, Icons.Count);
@@ -183,11 +187,25 @@ public class BattleTests
     }
 
     [Fact]
-    public void Camera_PansWithinBorders_PinchesBetweenLimits_DoubleTapReturns()
+    public void Camera_PansWithinBordersButNotFromTheUi_PinchesBetweenLimits_DoubleTapReturns()
     {
         StartBattle(500);
         WaitForHuman();
         Camera camera = BattleCore.BattleCamera;
+        // A stroke that starts on a UI button, in front of the UI camera, does not pan the field.
+        var button = new GameObject("Button");
+        button.layer = LayerMask.NameToLayer("2D");
+        button.transform.position = new Vector3(0, -100, 20);
+        button.AddComponent<BoxCollider>().size = new Vector3(40, 40, 1);
+        for (int x = 1100; x >= 100; x -= 100)
+        {
+            Host.SetTouches(new Vector2(x, 360));
+            Host.Step();
+        }
+        Host.SetTouches();
+        Host.RunSeconds(0.5f);
+        Assert.Equal(new Vector3(0, 10, -10), camera.transform.position);
+        button.SetActive(false);
         for (int stroke = 0; stroke < 4; stroke++)
         {
             for (int x = 1100; x >= 100; x -= 100)
@@ -221,7 +239,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void ActionCamera_OnlyBetweenDifferentEchelons_TheFrontsDiffer()
+    public void ActionCamera_OnlyBetweenDifferentEchelons_HidingReturnsToTheViewBefore()
     {
         StartBattle(500);
         WaitForHuman();
@@ -234,12 +252,20 @@ public class BattleTests
         Assert.Equal(1, front.Echelon - mutant.Echelon);
         AbilityInfo attack = mutant.Data.Abilities[0];
         int seed = Enumerable.Range(0, 100).First(s => { Random.InitState(s); return Random.Range(0f, 1f) <= 0.25f; });
-        Random.InitState(seed);
-        camera.StartCoroutine(camera.ShowActionCamera(mutant.View, spawn.View, attack));
-        Assert.False(camera.IsInActionMode);
+        // Hidden again, the camera goes back to where it was before.
+        var panned = new Vector3(2, 10, -10);
+        BattleCore.BattleCamera.transform.position = panned;
         Random.InitState(seed);
         camera.StartCoroutine(camera.ShowActionCamera(mutant.View, front.View, attack));
         Assert.True(camera.IsInActionMode);
+        Assert.True(Host.RunUntil(() => !BattleCamera._zoomprocess));
+        camera.HideActionCamera();
+        Assert.True(Host.RunUntil(() => !camera.IsInActionMode));
+        Assert.Equal(panned, BattleCore.BattleCamera.transform.position);
+        Random.InitState(seed);
+        camera.StartCoroutine(camera.ShowActionCamera(mutant.View, spawn.View, attack));
+        Assert.False(camera.IsInActionMode);
+        Assert.False(BattleCamera._zoomprocess);
     }
 
     [Theory]

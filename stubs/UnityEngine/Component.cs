@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, messages).
 using System.Collections;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -86,6 +87,13 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Coroutine.Start(this, routine, null);
+        }
+
+        /// <summary>Starts the named coroutine method of this behaviour, so that StopCoroutine(methodName) stops it.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return Coroutine.Start(this, (IEnumerator)method.Invoke(this, new[] { value }), methodName);
         }
 
         public void StopCoroutine(string methodName)
