@@ -479,7 +479,7 @@ public class MapGUI : MonoBehaviour
 			EyeButtonExit.gameObject.SetActive(false);
 			EyeBlocker.gameObject.SetActive(false);
 			ResourseInfoGui.gameObject.SetActive(true);
-			VaultButton.SetActive(true);
+			VaultButton.SetActive(MenuLoader.CampaignIndex != 2);
 			ArenaButton.SetActive(true);
 			HelpButton.gameObject.SetActive(true);
 			QuestButton.gameObject.SetActive(true);
@@ -487,8 +487,8 @@ public class MapGUI : MonoBehaviour
 			EndTurnButton.gameObject.SetActive(true);
 			MenuButton.gameObject.SetActive(true);
 			SquadMenu.gameObject.SetActive(true);
-			ChatButton.gameObject.SetActive(true);
-			EyeButton.gameObject.SetActive(true);
+			ChatButton.gameObject.SetActive(Constants.IsServerVersion);
+			EyeButton.gameObject.SetActive(MenuLoader.CampaignIndex != 1);
 
 			foreach (var station in stations)
 			{
@@ -512,6 +512,7 @@ public class MapGUI : MonoBehaviour
 					}
 				}
 			}
+			selectedsquad = null;
 		}
 	}
 

@@ -372,6 +372,7 @@ public class NotebookStationItem : MonoBehaviour
         // Charges the hire cost at the unit's level as negative money, e.g. cost 30 gives Money
         // -30. Food is unchanged.
         MapCore.Map.HumanPlayer.AddResourses(new ResourcesContainer { Food = 0, Money = -1 * unit.UnitOriginalData.HireCost[unit.Level] });
+        GetSquads();
     }
 
     void Update()

@@ -263,7 +263,7 @@ public class Squad
 		_destanationPoint = data.DestanationPoint > 0
 			? MapCore.Map.MapPoints.FirstOrDefault(x => x.Index == data.DestanationPoint)
 			: _currentPoint;
-		if (OnMove)
+		if (_destanationPoint != null && _currentPoint != _destanationPoint)
 		{
 			Path = FindWay(_currentPoint, _destanationPoint);
 		}
@@ -976,7 +976,8 @@ public class Squad
 		//Должно исправить проблему с неправильным Previos станции
 		if (nextPoint.PointType != PointType.Hidden)
 		{
-			PreviousPoint = CurrentPoint;
+			// The field, not the property: the leave actions have run above.
+			_previousPoint = CurrentPoint;
 		}
 		else
 		{

@@ -30,7 +30,7 @@ public class UIPageStationSquads : UIPaperPage<Station>
 		// Slots are filled by index in SquadName order. The view and icon lists need room for
 		// these squads plus the free assault slots.
 		var squads = station.Position.Squads.Where(x => x.Player.IsHuman && (x.IsVisible || x.SquadType == SquadType.Garissoned)).OrderBy(x => x.SquadName).ToList();
-		int k = 0;
+		int k = -1;
 		for (int i = 0; i < squads.Count; i++)
 		{
 			_squadViews[i].gameObject.SetActive(true);

@@ -8,9 +8,9 @@ using Xunit;
 /// </summary>
 public class HudTests
 {
-    private static MapGUI StartHud()
+    private static MapGUI StartHud(int campaign = 0)
     {
-        MapGUI gui = Scene.Field<MapGUI>(Scene.StartMap(), "_mapGui");
+        MapGUI gui = Scene.Field<MapGUI>(Scene.StartMap(campaign), "_mapGui");
         Host.RunSeconds(1);
         return gui;
     }
@@ -55,10 +55,12 @@ public class HudTests
         Assert.True(gui.EndTurnButton.isEnabled);
     }
 
-    [Fact]
-    public void OverviewModeHidesTheHudAndSquadsAndGivesBackTheSelection()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(2)]
+    public void OverviewModeHidesTheHudAndSquadsAndGivesBackTheSelection_TheSecondCampaignsVaultStaysHidden(int campaign)
     {
-        MapGUI gui = StartHud();
+        MapGUI gui = StartHud(campaign);
         Squad light = MapCore.Map.SelectedSquad;
         Assert.Equal(SquadName.Light, light.SquadName);
         Assert.Contains("Sound: " + light.GetBoss.UnitOriginalData.SystemName + "-selected", Host.Log);
@@ -70,6 +72,7 @@ public class HudTests
 
         gui.EyeVisionTrigger();
         Assert.True(gui.EndTurnButton.gameObject.activeSelf);
+        Assert.Equal(campaign != 2, gui.VaultButton.activeSelf);
         Assert.True(light.SquadView.gameObject.activeSelf);
         Assert.Same(light, MapCore.Map.SelectedSquad);
     }

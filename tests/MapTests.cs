@@ -81,7 +81,7 @@ public class MapTests
     }
 
     [Fact]
-    public void PathsAvoidBlockedPointsForHumansAndPlayerOnlyTunnelsForAi()
+    public void PathsAvoidBlockedPointsForHumansAndPlayerOnlyTunnelsForAi_ALoadedSquadKeepsItsWay()
     {
         Scene.StartMap();
         Map map = MapCore.Map;
@@ -97,6 +97,11 @@ public class MapTests
         List<Connection> throughTunnel = SquadNamed(SquadName.Heavy).FindWay(map.GetPoint(3), map.GetPoint(4));
         Assert.Equal(new[] { ConnectionType.Tunnel, ConnectionType.Normal }, throughTunnel.Select(x => x.ConnectionType));
         Assert.Equal(new[] { 2 }, harbor.GetNormalPassableConnections().Where(x => x.Index != 9).Select(x => x.Index));
+
+        // A squad loaded on its way keeps its path to the destination.
+        Squad loaded = map.SquadManager.CreateSquadFromData(new SquadData { CurrentPoint = 1, DestanationPoint = 7, Owner = Faction.Hero, SquadType = SquadType.Assault, Units = new List<UnitXMLData>() });
+        Assert.True(loaded.OnMove);
+        Assert.Equal(new[] { 9, 7 }, loaded.Path.Select(x => x.End.Index));
     }
 
     [Fact]
