@@ -18,6 +18,10 @@ public class ServerMessage
     public EndPoint endPoint;
     public int priority;
     public int state;
+    /// <summary>
+    /// Set when the send or the receive breaks off; the message is then retried.
+    /// </summary>
+    public bool failed;
     public BaseSender.MessageType type;
 
     public ServerMessage(System.Net.IPEndPoint _endPoint, byte[] data, BaseSender.MessageType _type)
@@ -76,8 +80,8 @@ public class BaseSender
     public delegate void DelegateGetMessage();
     public event DelegateGetMessage OnGetMessage = delegate { };
     /// <summary>
-    /// The pool is also the send queue. The loops walk ToArray snapshots because sending removes
-    /// entries meanwhile.
+    /// The pool is also the send queue. The loops walk snapshots because sending removes entries
+    /// meanwhile; the pool is changed and copied only under its lock.
     /// </summary>
     public List<ServerMessage> sockets = new List<ServerMessage>();
     public ManualResetEvent connectDone = new ManualResetEvent(false);
@@ -126,35 +130,42 @@ public class BaseSender
 
                              if (bytesRead > 0)
                              {
-                                 state.sb.Append(Encoding.UTF8.GetString(
-                                                               state.buffer, 0, bytesRead));
+                                 state.Append(bytesRead);
                                  int bytesRead2 = ms.socket.Receive(state.buffer, 0, 8192, 0);
                                  while (bytesRead2 > 0)
                                  {
-                                     state.sb.Append(Encoding.UTF8.GetString(
-                                    state.buffer, 0, bytesRead2));
+                                     state.Append(bytesRead2);
                                      bytesRead2 = ms.socket.Receive(state.buffer, 0, 8192, 0);
                                  }
                                 
-                                 Server.responses.Add(state.sb.ToString());
+                                 lock (Server.responses)
+                                 {
+                                     Server.responses.Add(state.sb.ToString());
+                                 }
                              }
                         }
                         else
                         {
-                            // Send returns true when the send could not be started. The message is
-                            // then retried without reading a reply.
+                            // Send returns true when the send could not be started, and
+                            // SendCallback marks the message failed when the send breaks off. The
+                            // message is then retried without reading a reply.
                             _isipv6 = Send(ms);
-                            sendDone.WaitOne();
-                            if (_isipv6)
+                            if (!_isipv6)
+                            {
+                                sendDone.WaitOne();
+                            }
+                            if (_isipv6 || ms.failed)
                             {
                                 _messagelost = false;
                             }
                             else
                             {
                                 // The reply arrives through ReceiveCallback, which sets
-                                // receiveDone only after the server closes the stream.
+                                // receiveDone after the server closes the stream, or when the
+                                // receive breaks off and the message is marked failed.
                                 Receive(ms);
                                 receiveDone.WaitOne();
+                                _messagelost = !ms.failed;
                             }
 
                         }
@@ -240,11 +251,13 @@ public class BaseSender
             else
             {
                 Debug.Log("Send callback!!! ");
+                TransferFailed((ServerMessage)ar.AsyncState, sendDone);
             }
         }
         catch (Exception e)
         {
             Debug.Log("Send callback error "+ e.ToString());
+            TransferFailed((ServerMessage)ar.AsyncState, sendDone);
         }
     }
     private void Receive(ServerMessage ms)
@@ -257,9 +270,14 @@ public class BaseSender
             {
                 ms.socket.BeginReceive(state.buffer, 0, 8192, 0, new AsyncCallback(ReceiveCallback), state);
             }
+            else
+            {
+                TransferFailed(ms, receiveDone);
+            }
         }
         catch (Exception)
         {
+            TransferFailed(ms, receiveDone);
         }
     }
     private void ReceiveCallback(System.IAsyncResult ar)
@@ -276,8 +294,7 @@ public class BaseSender
                 if (bytesRead > 0)
                 {
                     // There might be more data, so store the data received so far.
-                    state.sb.Append(Encoding.UTF8.GetString(
-                        state.buffer, 0, bytesRead));
+                    state.Append(bytesRead);
 
                     // Get the rest of the data.
                     ms.socket.BeginReceive(state.buffer, 0, 8192, 0, new AsyncCallback(ReceiveCallback), state);
@@ -287,7 +304,10 @@ public class BaseSender
                     // Replies shorter than two characters are discarded.
                     if (state.sb.Length > 1)
                     {
-                        Server.responses.Add(state.sb.ToString());
+                        lock (Server.responses)
+                        {
+                            Server.responses.Add(state.sb.ToString());
+                        }
                     }
                     receiveDone.Set();
                 }
@@ -295,37 +315,54 @@ public class BaseSender
             else
             {
                 Debug.Log("CLOSE CONNECT WHILE GETTING MESSAGE");
+                TransferFailed(ms, receiveDone);
             }
             
         }
         catch (Exception)
         {
+            TransferFailed(ms, receiveDone);
         }
         
+    }
+
+    /// <summary>
+    /// A send or receive that breaks off releases the waiting thread with the message marked failed.
+    /// </summary>
+    private void TransferFailed(ServerMessage ms, ManualResetEvent done)
+    {
+        ms.failed = true;
+        done.Set();
     }
     
     public void AddConnectionToPool(ServerMessage ms)
     {
         // At most one basicInfo is queued at a time. A second one is dropped while the first is
         // pending.
-        if (ms.type == MessageType.basicInfo)
+        lock (sockets)
         {
-            if (
-            sockets.Where(x => x.type == MessageType.basicInfo).Count() == 0
-            )
+            if (ms.type == MessageType.basicInfo)
             {
-                sockets.Add(ms);
+                if (
+                sockets.Where(x => x.type == MessageType.basicInfo).Count() == 0
+                )
+                {
+                    sockets.Add(ms);
+                }
             }
-        }
-        else
-        {
-                sockets.Add(ms);
+            else
+            {
+                    sockets.Add(ms);
+            }
         }
     }
     private void RemoveConnectionFromPool(ServerMessage ms)
     {
         CloseSocket(ms.socket);
-        sockets.Remove(ms);
+        lock (sockets)
+        {
+            sockets.Remove(ms);
+        }
         // Check messages run alongside others and are never waited on, so they skip the event
         // resets and fullJob.
         if (ms.type != MessageType.check)
@@ -338,12 +375,12 @@ public class BaseSender
                 // Quality is ten times the success ratio. Each success adds 10 to
                 // connectionqualitytemp, while failures in MessageLost only raise connectioncount.
                 // For example, 9 successes in 10 attempts give 90 / 10 = 9. At 50000 attempts the
-                // history restarts from one success. Push messages are not counted.
+                // history restarts from this one success. Push messages are not counted.
                 Server.connectioncount++;
                 if (Server.connectioncount == 50000)
                 {
                     Server.connectioncount = 1;
-                    Server.connectionqualitytemp = 10;
+                    Server.connectionqualitytemp = 0;
                 }
                 Server.connectionqualitytemp += 10;
                 Server.connectionquality = System.Math.Round(Server.connectionqualitytemp / Server.connectioncount, 2);
@@ -361,6 +398,7 @@ public class BaseSender
         // Priority 1 with state 0 puts the message back into the priority pass of MoveIntoThread.
         ms.priority = 1;
         ms.state = 0;
+        ms.failed = false;
         CloseSocket(ms.socket);
         
         Debug.Log("Try to send message again");
@@ -406,6 +444,11 @@ public class BaseSender
                     client.Close();
                 }
             }
+            else
+            {
+                // A socket whose connect failed is closed too.
+                client.Close();
+            }
         }
         catch (Exception e)
         {
@@ -429,6 +472,17 @@ public class BaseSender
         }
     }
 
+    /// <summary>
+    /// The pool as it stands, taken under its lock.
+    /// </summary>
+    private ServerMessage[] Snapshot()
+    {
+        lock (sockets)
+        {
+            return sockets.ToArray();
+        }
+    }
+
     private void MoveIntoThread()
     {
         while (Server.applicationrunning)
@@ -438,7 +492,7 @@ public class BaseSender
             {
                 Thread _t;
                 bool _anyprioritymessageisLeft = false;
-                foreach (var single in sockets.ToArray())
+                foreach (var single in Snapshot())
                 {
 
                     // All pending checks start at once without waiting. When Server.serverscheck
@@ -461,7 +515,7 @@ public class BaseSender
                     }
                 }    
 
-                foreach (var single in sockets.ToArray())
+                foreach (var single in Snapshot())
                 {
 
                     // Retried messages go one at a time, each waiting for fullJob from
@@ -486,7 +540,7 @@ public class BaseSender
                 {
                     // This pass also covers push messages, still one at a time. Checks are the first
                     // pass's: they never release fullJob, so waiting on one here would stop the loop.
-                    foreach (var single in sockets.ToArray())
+                    foreach (var single in Snapshot())
                     {
                         if (single.state == 0 && single.type != MessageType.check)
                         {

@@ -180,8 +180,12 @@ public class Server : MonoBehaviour
         // handled again.
         while (responses.Count > 0)
         {
-            string text = responses[0];
-            responses.RemoveAt(0);
+            string text;
+            lock (responses)
+            {
+                text = responses[0];
+                responses.RemoveAt(0);
+            }
             string[] reply = text.Split('$');
             switch (reply[0])
             {

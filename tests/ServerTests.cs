@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -202,6 +203,56 @@ public class ServerTests : IDisposable
         Assert.Equal(0, replies);
         StartGameServer();
         Wait(() => replies == 1 && Server.isuseronline && Queued(server, BaseSender.MessageType.simple) == 0);
+    }
+
+    [Fact]
+    public void ReplyCutOffByAResetIsAskedForAgain_LongReplyKeepsCharactersSplitBetweenReads()
+    {
+        // In place of the game server: the first coins request is reset, the leaderboard names a
+        // player whose two-byte letters straddle every 8192-byte read.
+        string player = "a" + new string('\u0436', 10000);
+        int coinRequests = 0;
+        var listener = new TcpListener(IPAddress.Parse(Settings.Address), Settings.Port);
+        listener.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    using (Socket client = listener.AcceptSocket())
+                    {
+                        var buffer = new byte[1024];
+                        string request = Encoding.UTF8.GetString(buffer, 0, client.Receive(buffer));
+                        if (request.StartsWith("coins") && coinRequests++ == 0)
+                        {
+                            client.LingerState = new LingerOption(true, 0);
+                            continue;
+                        }
+                        client.Send(Encoding.UTF8.GetBytes(request.StartsWith("coins") ? "coins$7" : request.StartsWith("leaders") ? "leaders$" + player + "$1" : ""));
+                    }
+                }
+            }
+            catch (SocketException)
+            {
+            }
+        }) { IsBackground = true }.Start();
+        try
+        {
+            Server server = Boss().server;
+            int replies = 0;
+            server.OnRecieveUserCoins += () => replies++;
+            server.infomag.GetUserCoins();
+            server.infomag.GetBossLeaderBoard();
+            Wait(() => replies == 1 && server.BossLeaderBoardString != null);
+            Assert.Equal(7, Server.useronlinecoins);
+            Assert.Equal(2, coinRequests);
+            Assert.Equal(player + "$1", server.BossLeaderBoardString);
+        }
+        finally
+        {
+            listener.Stop();
+        }
     }
 
     [Fact]
