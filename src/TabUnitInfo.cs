@@ -92,8 +92,8 @@ public class TabUnitInfo : MonoBehaviour
 
 	void Start()
 	{
-		// GetServer reads windowwithback, so what it does depends on whether OnInitialized has
-		// already run when Start fires.
+		// GetServer reads windowwithback, so whether it asks for the coins depends on whether
+		// OnInitialized has already run when Start fires.
 		GetServer();
 	}
 
@@ -192,6 +192,7 @@ public class TabUnitInfo : MonoBehaviour
 				_actionButtonError.text = string.Empty;
 			} else {
 				_canhire = true;
+				_actionButtonError.text = GlobalSettings.Localization.LocalizeString (error) + localizeFaction;
 			}
 		} else {
             _actionButton.isEnabled = true;
@@ -201,12 +202,16 @@ public class TabUnitInfo : MonoBehaviour
 
 	void GetServer()
 	{
+		// The boost button needs the server with or without back; only the coins wait for no back.
+		var g = GameObject.FindGameObjectWithTag("Server");
+		if (g != null)
+		{
+			server = g.GetComponent<Server>();
+		}
 		if (!windowwithback)
 		{
-			var g = GameObject.FindGameObjectWithTag("Server");
 			if (g != null)
 			{
-				server = g.GetComponent<Server>();
 				// SetCoinsTabUnit removes itself after the first coin update, so every request
 				// subscribes again.
 				server.OnRecieveUserCoins += SetCoinsTabUnit;
@@ -249,8 +254,8 @@ public class TabUnitInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This runs once per successful purchase. It detaches itself, re-requests the coin count,
-	/// grants 1000 exp and redraws the card.
+	/// This runs once per successful purchase. It re-requests the coin count, grants 1000 exp and
+	/// redraws the card.
 	/// </summary>
 	private void BoostExpSuccessfull()
 	{
@@ -261,16 +266,17 @@ public class TabUnitInfo : MonoBehaviour
                                   string.Empty, 0);
         }
         server.infomag.GetUserCoins();
-        server.OnRecievePurchaseItemSuccessfull -= BoostExpSuccessfull;
 		_contextArg.Unit.AddExp(1000);
 		Refresh();
 	}
 
 	public void BoostExp()
 	{
-		// Both handlers are attached on every click. The success handler stays attached until a
-		// success arrives.
+		// Each handler is attached once, however often the user clicks. The success handler stays
+		// attached until Cleanup, so each purchase that succeeds grants its exp once.
+		server.OnRecieveUserCoins -= SetCoinsTabUnit;
 		server.OnRecieveUserCoins += SetCoinsTabUnit;
+		server.OnRecievePurchaseItemSuccessfull -= BoostExpSuccessfull;
 		server.OnRecievePurchaseItemSuccessfull += BoostExpSuccessfull;
 		server.infomag.BuyItem(Metro2033Product.BoostExp);
 	}
@@ -352,12 +358,18 @@ public class TabUnitInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Dropping subscribers stops a discarded card from calling back into the journal tab.
+	/// Dropping subscribers stops a discarded card from calling back into the journal tab, and
+	/// detaching from the server stops it from acting on later replies.
 	/// </summary>
 	public void Cleanup()
 	{
 		UnitHire = null;
 		UnitDismiss = null;
+		if (server != null)
+		{
+			server.OnRecieveUserCoins -= SetCoinsTabUnit;
+			server.OnRecievePurchaseItemSuccessfull -= BoostExpSuccessfull;
+		}
 	}
 
 }

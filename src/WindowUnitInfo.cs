@@ -22,5 +22,10 @@ public class WindowUnitInfo : BaseInterface
         _abilities.Initialize(context.Unit);
     }
 
+    private void OnDestroy()
+    {
+        _unitInfo.Cleanup();
+    }
+
     #endregion
 }

@@ -163,7 +163,7 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
-    public void CardShowsTheCoinsAndTheBoostSpendsThemOnTheServer()
+    public void CardShowsTheCoinsAndTheBoostSpendsThemOnTheServerOncePerPurchase_AlsoOnACardWithBack()
     {
         StartGameServer();
         Request($"give${Settings.Player}$50");
@@ -188,6 +188,25 @@ public class ServerTests : IDisposable
         Wait(() => replies == 3);
         Assert.Equal(exp + 1000, unit.XmlData.Exp);
         Assert.Equal("0", card.PremCoins.text);
+
+        // After the refused boost, a paid one grants its exp once.
+        Request($"give${Settings.Player}$50");
+        card.BoostExp();
+        Wait(() => replies == 4);
+        Assert.Equal(exp + 2000, unit.XmlData.Exp);
+
+        // A card opened with back boosts too; the closed card no longer acts on a purchase.
+        window.StartCoroutine(window.Close());
+        UnitData other = MapCore.Map.HumanPlayer.Squads[0].Units[1];
+        int otherExp = other.XmlData.Exp;
+        window = MapCore.InterfaceManager.ShowInterface<WindowUnitInfo>();
+        window.Initialize(new UnitContext { Unit = other, Action = UnitAction.ReadOnly }, true);
+        Host.Step();
+        Request($"give${Settings.Player}$50");
+        Scene.Field<TabUnitInfo>(window, "_unitInfo").BoostExp();
+        Wait(() => replies == 5);
+        Assert.Equal(otherExp + 1000, other.XmlData.Exp);
+        Assert.Equal(exp + 2000, unit.XmlData.Exp);
     }
 
     [Fact]
