@@ -976,7 +976,7 @@ public class Squad
 		//Должно исправить проблему с неправильным Previos станции
 		if (nextPoint.PointType != PointType.Hidden)
 		{
-			// The field, not the property: the leave actions have run above.
+			// The field: the property's setter would repeat the leave actions above.
 			_previousPoint = CurrentPoint;
 		}
 		else
