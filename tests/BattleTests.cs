@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 9: the battle scene, loaded over the map the way MegaBoss.GoToBattle starts it.
+/// The battle scene, loaded over the map the way MegaBoss.GoToBattle starts it.
 /// </summary>
 public class BattleTests
 {

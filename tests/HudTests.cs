@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 4: the HUD's overview mode, its bubbles and the windows it opens.
+/// The HUD's overview mode, its bubbles and the windows it opens.
 /// </summary>
 public class HudTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 6: a station's journal (units, hires, dismissals, squads), the unit card and the squad overview.
+/// A station's journal (units, hires, dismissals, squads), the unit card and the squad overview.
 /// </summary>
 public class JournalTests
 {

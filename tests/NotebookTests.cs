@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5: the notebook that the HUD opens, its stations overview and the empire's station and squad lists.
+/// The notebook that the HUD opens, its stations overview and the empire's station and squad lists.
 /// </summary>
 public class NotebookTests
 {

@@ -6,7 +6,7 @@ using Xunit;
 using P = Metro2033Product;
 
 /// <summary>
-/// Jobs 10 and 11: the store back ends, push tags and the rating prompt; the opponent card.
+/// The store back ends, push tags and the rating prompt; the opponent card.
 /// </summary>
 public class PurchaseTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 7: the save menu, its slots, the overwrite question and the server slot.
+/// The save menu, its slots, the overwrite question and the server slot.
 /// </summary>
 public class SaveTests
 {

@@ -11,7 +11,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 8: the server link (Server, Sender) against the game-server stand-in, run as its own process,
+/// The server link (Server, Sender) against the game-server stand-in, run as its own process,
 /// and what rides on it: the mega-boss panel and the unit card's coins and exp boost.
 /// </summary>
 public class ServerTests : IDisposable
