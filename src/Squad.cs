@@ -515,7 +515,7 @@ public class Squad
 				bool isDamaged = unit.Damage < 0;
 				if (isDamaged)
 				{
-					unit.Damage += (int) (Mathf.RoundToInt(regenTotal*unit.MaxHealth));
+					unit.Damage += Mathf.RoundToInt(regenTotal*unit.MaxHealth);
 				}
 			}
 		}
