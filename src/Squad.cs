@@ -467,8 +467,8 @@ public class Squad
 	public void RemoveDeadUnits()
 	{
 		// Iterates a copy, because RemoveUnit changes Units during the loop.
-		List<UnitData> deadunits = Units.ToList();
-		foreach (var item in deadunits)
+		List<UnitData> units = Units.ToList();
+		foreach (var item in units)
 		{
 			if (item.Health <= 0)
 			{
