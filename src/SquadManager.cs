@@ -151,7 +151,6 @@ public class SquadManager
             };
         }
 
-        SquadName squadName = SquadName.None;
         var data = new SquadData()
         {
             CurrentPoint = mapPoint.Index,
@@ -162,14 +161,12 @@ public class SquadManager
             Owner = player.Faction,
             SquadType = squadType,
             Behaviour = behaviour,
-            SquadName = squadName,
+            SquadName = SquadName.None,
             Units = new List<UnitXMLData>(),
             Tag = string.Empty,
             SquadAiName = SquadAiName.Basic
         };
-        var squad = new Squad(data, motherSquad);
-
-        return squad;
+        return new Squad(data, motherSquad);
     }
 
     public Squad NewSquadForMegaBoss(Player player, MapPoint mapPoint, SquadType squadType, Squad motherSquad,
@@ -317,9 +314,7 @@ public class SquadManager
 
         // Names held only by dead squads count as free. When every name is taken, this returns
         // default(SquadName).
-        var result = allNames.FirstOrDefault(x => x != SquadName.None && _squads.All(y => !y.Alive ||y.SquadName!=x));
-
-        return result;
+        return allNames.FirstOrDefault(x => x != SquadName.None && _squads.All(y => !y.Alive ||y.SquadName!=x));
     }
 
     public void DepartSquads(Player departFrom, Player departTo)
