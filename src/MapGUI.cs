@@ -654,19 +654,19 @@ public class MapGUI : MonoBehaviour
 				}
 				else
 				{
-					// a becomes 1 if any squad on the map with a name can still move. If none can,
+					// anyCanMove becomes 1 if any squad on the map with a name can still move. If none can,
 					// the end-turn button switches to its end label and animation.
-					int a = 0;
+					int anyCanMove = 0;
 					for (int i = 0; i < squads.Count; i++)
 					{
 						if (squads[i].CanMove == true && squads[i].SquadName != SquadName.None)
 						{
 							Debug.Log(squads[i].SquadName);
-							a = 1;
+							anyCanMove = 1;
 						}
 					}
 
-					if (a == 0)
+					if (anyCanMove == 0)
 					{
 						EndTurnLabel.text = GlobalSettings.Localization.LocalizeString("ui-turns-end");
 						EndTurnButton.gameObject.GetComponent<Animator>().Play("ButtonTurnAnim2");
