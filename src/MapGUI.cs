@@ -795,13 +795,13 @@ public class MapGUI : MonoBehaviour
 	public void CheckNewsBubble()
 	{
 		List<News> actualNews = MapCore.NewsManger.GetActualNews();
-		string str = string.Empty;
+		string messages = string.Empty;
 
 		if (actualNews.Count > 0)
 		{
 			// Each message ends with '\n' and the last one is trimmed before display, e.g.
 			// "A\nB\n" becomes "A\nB".
-			str += GlobalSettings.Localization.LocalizeString("notebook-bubble-news-available") + '\n';
+			messages += GlobalSettings.Localization.LocalizeString("notebook-bubble-news-available") + '\n';
 		}
 
 		if (_humanPlayer.UpkeepLog.Viewed == false)
@@ -810,15 +810,15 @@ public class MapGUI : MonoBehaviour
 			// one station finished a building.
 			if (_humanPlayer.UpkeepLog.StationUpkeepLogs.Any(x => x.ConstructedBuildings.Count > 0))
 			{
-				str += GlobalSettings.Localization.LocalizeString("notebook-bubble-construction-compleated") + '\n';
+				messages += GlobalSettings.Localization.LocalizeString("notebook-bubble-construction-compleated") + '\n';
 			}
 		}
 
-		if (!string.IsNullOrEmpty(str))
+		if (!string.IsNullOrEmpty(messages))
 		{
 			UILabel textBubble = _newsBubble.GetComponentInChildren<UILabel>();
-			str = str.Remove(str.Length - 1, 1);
-			textBubble.text = str;
+			messages = messages.Remove(messages.Length - 1, 1);
+			textBubble.text = messages;
 			_newsBubble.alpha = 1;
 		}
 		else
