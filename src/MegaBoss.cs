@@ -235,40 +235,40 @@ public class MegaBoss : MonoBehaviour
 	public void SetLeaders()
 	{
 		string _bossleaderstring= server.BossLeaderBoardString;
-		string[] _tempstring;
+		string[] _fields;
 		string[] _userstring = new string[15];
 		double[] _userdamage= new double[15];
 		string[] separators = new string[]{"$"};	
 		// Field 0 is the first name. After it damage and name alternate, so odd fields are damage
 		// and even fields are names. Names after the first get colour markup, and at most 15 of
 		// each are kept.
-		_tempstring = _bossleaderstring.Split(separators, StringSplitOptions.None);
+		_fields = _bossleaderstring.Split(separators, StringSplitOptions.None);
 		int[] _indexes = new int[15];
-		int _tempindex =0;
-		int _tempindex22=0;
-		for(int i = 0; i<_tempstring.Length; i++)
+		int _damagecount =0;
+		int _namecount=0;
+		for(int i = 0; i<_fields.Length; i++)
 		{
 			
 			if(i==0)
 			{
-				_userstring[_tempindex22] = _tempstring[i];
-				_tempindex22++;
+				_userstring[_namecount] = _fields[i];
+				_namecount++;
 			}
 			else
 			if(i%2!=0)
 			{
-				if(_tempindex<15)
+				if(_damagecount<15)
 				{
-					_userdamage[_tempindex] = Math.Abs(Convert.ToDouble(_tempstring[i]));
-					_tempindex++;
+					_userdamage[_damagecount] = Math.Abs(Convert.ToDouble(_fields[i]));
+					_damagecount++;
 				}
 			}
 			else
 			{
-				if(_tempindex22<15)
+				if(_namecount<15)
 				{
-					_userstring[_tempindex22] = "[c][397D02]"+_tempstring[i]+"[-][/c]";
-					_tempindex22++;
+					_userstring[_namecount] = "[c][397D02]"+_fields[i]+"[-][/c]";
+					_namecount++;
 				}
 			}
 		}
