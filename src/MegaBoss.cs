@@ -70,11 +70,11 @@ public class MegaBoss : MonoBehaviour
 		{
 			MegaBossResult.alpha=0f;
 			playerhavebenefit = true;
-			string _tempstring = MegaBossBenefitLabel.text;
+			string _benefittext = MegaBossBenefitLabel.text;
 			// {1} receives the reward amount and {0} the final place.
-			_tempstring = _tempstring.Replace("{1}",Convert.ToString(Server.userbenefitforboss));
-			_tempstring = _tempstring.Replace("{0}",Convert.ToString(Server.userbenefitforbossfinalplace));
-			MegaBossBenefitLabel.text = _tempstring;
+			_benefittext = _benefittext.Replace("{1}",Convert.ToString(Server.userbenefitforboss));
+			_benefittext = _benefittext.Replace("{0}",Convert.ToString(Server.userbenefitforbossfinalplace));
+			MegaBossBenefitLabel.text = _benefittext;
 			
 			PlayerPrefs.SetInt("megabossbenefit",Server.userbenefitforboss);
 			PlayerPrefs.Save();
@@ -112,9 +112,9 @@ public class MegaBoss : MonoBehaviour
 	}
 	public void ShowMegaBossResult()
 	{
-		string _tempstring = GlobalSettings.Localization["ui_boss_chooseyour"];
-		_tempstring = _tempstring.Replace("{0}",tryindex.ToString());
-		NewTryLabel.text = _tempstring;
+		string _trytext = GlobalSettings.Localization["ui_boss_chooseyour"];
+		_trytext = _trytext.Replace("{0}",tryindex.ToString());
+		NewTryLabel.text = _trytext;
 
 		MegaBossResult.alpha=1f;
 		// Damage may arrive negative, so only its size is shown.
