@@ -108,7 +108,7 @@ public class BaseSender
         // for a retry. If the application is no longer running it stays true, so the message is
         // dropped.
         bool _messagelost = true;
-        bool _isipv6 = false;
+        bool _sendfailed = false;
         if (Server.applicationrunning)
         {
             try
@@ -149,12 +149,12 @@ public class BaseSender
                             // Send returns true when the send could not be started, and
                             // SendCallback marks the message failed when the send breaks off. The
                             // message is then retried without reading a reply.
-                            _isipv6 = Send(ms);
-                            if (!_isipv6)
+                            _sendfailed = Send(ms);
+                            if (!_sendfailed)
                             {
                                 sendDone.WaitOne();
                             }
-                            if (_isipv6 || ms.failed)
+                            if (_sendfailed || ms.failed)
                             {
                                 _messagelost = false;
                             }
