@@ -107,7 +107,7 @@ public class BaseSender
         // True means the message is finished and leaves the pool; false sends it to MessageLost
         // for a retry. If the application is no longer running it stays true, so the message is
         // dropped.
-        bool _messagelost = true;
+        bool _messagedone = true;
         bool _sendfailed = false;
         if (Server.applicationrunning)
         {
@@ -156,7 +156,7 @@ public class BaseSender
                             }
                             if (_sendfailed || ms.failed)
                             {
-                                _messagelost = false;
+                                _messagedone = false;
                             }
                             else
                             {
@@ -165,7 +165,7 @@ public class BaseSender
                                 // receive breaks off and the message is marked failed.
                                 Receive(ms);
                                 receiveDone.WaitOne();
-                                _messagelost = !ms.failed;
+                                _messagedone = !ms.failed;
                             }
 
                         }
@@ -177,12 +177,12 @@ public class BaseSender
                     else if (ms.socket.Poll(-1, SelectMode.SelectError))
                     {
                         Debug.Log("!!!Nooooooooo This Socket has an error.");
-                        _messagelost = false;
+                        _messagedone = false;
                     }
                     else
                     {
                         Debug.Log("HEEEY WTF???");
-                        _messagelost = false;
+                        _messagedone = false;
                     }
                 }
                 
@@ -199,10 +199,10 @@ public class BaseSender
                 }
                 Debug.Log("не прощаю");
                 
-                _messagelost = false;
+                _messagedone = false;
             }
         }
-        if (!_messagelost)
+        if (!_messagedone)
         {
             MessageLost(ms);
         }
