@@ -131,11 +131,11 @@ public class BaseSender
                              if (bytesRead > 0)
                              {
                                  state.Append(bytesRead);
-                                 int bytesRead2 = ms.socket.Receive(state.buffer, 0, 8192, 0);
-                                 while (bytesRead2 > 0)
+                                 int moreBytesRead = ms.socket.Receive(state.buffer, 0, 8192, 0);
+                                 while (moreBytesRead > 0)
                                  {
-                                     state.Append(bytesRead2);
-                                     bytesRead2 = ms.socket.Receive(state.buffer, 0, 8192, 0);
+                                     state.Append(moreBytesRead);
+                                     moreBytesRead = ms.socket.Receive(state.buffer, 0, 8192, 0);
                                  }
                                 
                                  lock (Server.responses)
