@@ -91,8 +91,7 @@ public class BaseSender
 
     public int GetPoolCount()
     {
-        int t = sockets.Count();
-        return t;
+        return sockets.Count();
     }
 
     public void Init()
