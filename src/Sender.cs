@@ -250,7 +250,7 @@ public class BaseSender
             else
             {
                 Debug.Log("Send callback!!! ");
-                TransferFailed((ServerMessage)ar.AsyncState, sendDone);
+                TransferFailed(state, sendDone);
             }
         }
         catch (Exception e)
