@@ -289,9 +289,9 @@ public class TabUnitInfo : MonoBehaviour
 	private void FillExp(UILabel exp, UIProgressBar progress, UnitData unit)
 	{
 		var currentExp = unit.XmlData.Exp;
-		var level = unit.UnitOriginalData.XpLvls.Count + 1;
+		var topLevel = unit.UnitOriginalData.XpLvls.Count + 1;
 		int nextLevelXp = currentExp;
-		if (unit.Level < level)
+		if (unit.Level < topLevel)
 		{
 			nextLevelXp = unit.UnitOriginalData.XpLvls[unit.Level - 1];
 		}
