@@ -296,7 +296,7 @@ public class TabUnitInfo : MonoBehaviour
 			nextLevelXp = unit.UnitOriginalData.XpLvls[unit.Level - 1];
 		}
 		exp.text = string.Format("{0} / {1}", currentExp, nextLevelXp);
-		progress.value = (float)currentExp / (float)nextLevelXp;
+		progress.value = (float)currentExp / nextLevelXp;
 	}
 
 	private void FillResistance(UILabel label, float value)
