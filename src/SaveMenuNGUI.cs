@@ -107,12 +107,12 @@ public class SaveMenuNGUI : BaseInterface
         }
     }
     /// <summary>
-    /// Slot 9 is written without a check. Any other slot that already holds a save asks for
+    /// The server slot is written without a check. Any other slot that already holds a save asks for
     /// confirmation first.
     /// </summary>
     public void TrySaveToSlot(int slot)
     {
-        if (slot == 9)
+        if (slot == Constants.ServerSlot)
         {
             SaveToSlot(slot);
         }
