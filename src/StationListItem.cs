@@ -47,11 +47,11 @@ public class StationListItem : MonoBehaviour
 
         // First() throws if the station has no tags. The first character of the tag is dropped
         // before it is used as the metro line name for the colour.
-        string faction = GlobalSettings.StationTags.TagsByStation(station.Position.SysName).First();
+        string lineName = GlobalSettings.StationTags.TagsByStation(station.Position.SysName).First();
 
-	    faction = faction.Remove(0, 1);
+	    lineName = lineName.Remove(0, 1);
 
-        _colorIcon.color = MapCore.MapColorPalette.GetMetroLineColor(faction);
+        _colorIcon.color = MapCore.MapColorPalette.GetMetroLineColor(lineName);
         _stationName.text = GlobalSettings.Localization.LocalizeStationName(station.Position.SysName);
         // Free slots over total, e.g. 2 free of 5 reads "2/5".
         _slotText.text = string.Format("{0}/{1}", station.FreeSlotCount, station.Slots.Count);
