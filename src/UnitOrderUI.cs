@@ -129,7 +129,7 @@ public class UnitOrderUI : MonoBehaviour
         // Lazy; enumerated in the spawn loop, before _oldOrder is replaced.
         IEnumerable<BattleController.OrderPair> toSpawnList = newOrder.Except(_oldOrder);
 
-        List<BattleController.OrderPair> tempList = newOrder.Intersect(_oldOrder).ToList();
+        List<BattleController.OrderPair> keepList = newOrder.Intersect(_oldOrder).ToList();
 
         List<UnitOrderUIItem> deleteList = _icons.Where(x => newOrder.All(y => y != x.Target)).ToList();
 
@@ -141,7 +141,7 @@ public class UnitOrderUI : MonoBehaviour
         }
 
         // Units whose index grows hop over the others: lifted, moved while raised, then dropped.
-        List<BattleController.OrderPair> moveLeftList = tempList.Where(x => _oldOrder.IndexOf(x) < newOrder.IndexOf(x)).ToList();
+        List<BattleController.OrderPair> moveLeftList = keepList.Where(x => _oldOrder.IndexOf(x) < newOrder.IndexOf(x)).ToList();
 
         List<UnitOrderUIItem> moveLeftIconList = _icons.Where(x => moveLeftList.Any(y => x.Target == y)).ToList();
 
@@ -189,7 +189,7 @@ public class UnitOrderUI : MonoBehaviour
         }
 
         // Units whose index shrinks slide along the row without leaving it.
-        List<BattleController.OrderPair> moveRightList = tempList.Where(x => _oldOrder.IndexOf(x) > newOrder.IndexOf(x)).ToList();
+        List<BattleController.OrderPair> moveRightList = keepList.Where(x => _oldOrder.IndexOf(x) > newOrder.IndexOf(x)).ToList();
 
         if (!forceMoveRight)
         {
