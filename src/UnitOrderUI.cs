@@ -336,50 +336,50 @@ public class UnitOrderUI : MonoBehaviour
     /// Eases position with _easing and lerps rotation linearly on tk2d UI time, then sets the exact
     /// end values. Stops quietly if the object is destroyed midway.
     /// </summary>
-    public IEnumerator MoveIcon(Transform obj, float time, Vector3 toPosition, Quaternion toRotation, Vector3 toScale)
+    public IEnumerator MoveIcon(Transform icon, float time, Vector3 toPosition, Quaternion toRotation, Vector3 toScale)
     {
-        if (obj == null)
+        if (icon == null)
         {
             yield break;
         }
 
-        Vector3 start = obj.transform.localPosition;
+        Vector3 start = icon.transform.localPosition;
         Vector3 end = toPosition;
-        Quaternion startRotation = obj.rotation;
+        Quaternion startRotation = icon.rotation;
 
-        Vector3 startScale = obj.localScale;
+        Vector3 startScale = icon.localScale;
         bool needScale = (startScale - toScale).magnitude >= 0.01f;
 
         // A zero time skips the loop and jumps straight to the end values.
         for (float t = 0; t < time; t += tk2dUITime.deltaTime)
         {
 
-            if (obj == null)
+            if (icon == null)
             {
                 yield break;
             }
 
             float nt = t/time;
-            obj.transform.localPosition = Vector3.Lerp(start, end, Interpolate.Ease01(_easing, nt));
-            obj.transform.localRotation = Quaternion.Lerp(startRotation, toRotation, nt);
+            icon.transform.localPosition = Vector3.Lerp(start, end, Interpolate.Ease01(_easing, nt));
+            icon.transform.localRotation = Quaternion.Lerp(startRotation, toRotation, nt);
             if (needScale)
             {
-                obj.transform.localScale = Vector3.Lerp(startScale, toScale, nt);
+                icon.transform.localScale = Vector3.Lerp(startScale, toScale, nt);
             }
             yield return null;
         }
 
-        if (obj == null)
+        if (icon == null)
         {
             yield break;
         }
 
-        obj.transform.localPosition = end;
+        icon.transform.localPosition = end;
         if (needScale)
         {
-            obj.transform.localScale = toScale;
+            icon.transform.localScale = toScale;
         }
-        obj.transform.rotation = toRotation;
+        icon.transform.rotation = toRotation;
     }
 
     private void Hide()
