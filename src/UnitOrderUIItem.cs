@@ -222,12 +222,12 @@ public class UnitOrderUIItem : MonoBehaviour
     /// <summary>
     /// Leaves exactly one entry of icontypes active. An out-of-range index leaves all of them off.
     /// </summary>
-    private void SwitchIcon(int iconcount)
+    private void SwitchIcon(int iconIndex)
     {
         for (int i = 0; i < icontypes.Length; i++)
         {
             icontypes[i].gameObject.SetActive(false);
-            if (i == iconcount)
+            if (i == iconIndex)
             {
                 icontypes[i].gameObject.SetActive(true);
             }
